@@ -74,9 +74,9 @@ public class Enemy : MonoBehaviour {
         // The red tint is undone after half a second by name, so renaming ColorOri silently leaves
         // the enemy red.
         Invoke("ColorOri", 0.5f);
-        // Nothing stops this block from running again if another hit lands within the 0.2 s before
-        // removal, repeating the score and kill effects.
-        if (Salud <= 0) {
+        // Only the hit that brings Salud to 0 or below kills, so a hit within the 0.2 s before
+        // removal does not repeat the score and kill effects.
+        if (Salud <= 0 && Salud - cant > 0) {
             GameObject p = GameObject.FindGameObjectWithTag("Player");
             p.GetComponent<Fredy>().GritoFredy();//grito fredy
             gm.ActualizarListaE();//actualizar lista enemigo

@@ -285,6 +285,8 @@ public class GameMaster : MonoBehaviour
 
     void Salir()
     {
+        // Time.timeScale outlives the scene, so a pause must not carry into the next one.
+        Time.timeScale = 1;
         SceneManager.LoadScene("Menu");
     }
 
@@ -468,12 +470,9 @@ public class GameMaster : MonoBehaviour
 
             if (UltimaFila == rndSpawner)
             {
-                // When the roll repeats the last row, it is re-rolled from rows below it. Unity's
-                // int Random.Range excludes the max, so with a roll of 2 the new row is 0 only
-                // (range 0..1 exclusive). With a roll of 0 the call is Random.Range(0, -1), and
-                // with a roll of 1 it is Random.Range(0, 0); both return 0, so row 0 can still
-                // repeat.
-                rndSpawner = Random.Range(0, rndSpawner - 1);
+                // When the roll repeats the last row, it moves on by 1 to Length-1 rows, so the new
+                // row is any of the others.
+                rndSpawner = (rndSpawner + Random.Range(1, Spawners.Length)) % Spawners.Length;
                 GameObject Enemigo = Instantiate(EnemyList[rndenemy], Spawners[rndSpawner].transform.position, EnemyList[rndenemy].transform.rotation) as GameObject;
 
                 SpriteRenderer[] Layer = Enemigo.GetComponentsInChildren<SpriteRenderer>();
@@ -788,6 +787,7 @@ public class GameMaster : MonoBehaviour
 
     void SiguienteNivel()
     {
+        Time.timeScale = 1;
         // Level 4 is the last one, and winning it loads the "Ganaste" scene instead of a next
         // level.
         if (NivelActual != 4)

@@ -269,6 +269,7 @@ public class JuegoTests
         Cmd("press PauseBtn");
         Cmd("press SalirBtn");
         Assert.Equal("Menu", SceneManager.requestedScene);
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]
@@ -298,8 +299,9 @@ public class JuegoTests
         Hasta(() => gm.SiguienteLvlObj.activeSelf, 10);
         Assert.Equal(1000, PlayerPrefs.GetInt("Puntos4"));
         Assert.DoesNotContain("NUEVO RECORD", gm.Cartel.text);
+        Cmd("press PauseBtn");
         Cmd("press SiguienteNivelBtn");
-        Assert.Equal("Ganaste", SceneManager.requestedScene);
+        Assert.Equal(("Ganaste", 1f), (SceneManager.requestedScene, Time.timeScale));
     }
 
     [Fact]
