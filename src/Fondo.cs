@@ -11,7 +11,7 @@ public class Fondo : MonoBehaviour
         spr = GetComponent<SpriteRenderer>();
         // Range with int bounds excludes the maximum, so any index into sp can be picked; sp must
         // not be empty.
-        i = UnityEngine.Random.Range(0, sp.Length);
+        i = Random.Range(0, sp.Length);
         spr.sprite = sp[i];
     }
 }

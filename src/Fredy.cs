@@ -115,7 +115,7 @@ public class Fredy : MonoBehaviour
         // Index 0 is skipped, then the played clip is swapped into slot 0, so the same scream
         // never plays twice in a row. Needs at least two clips, since Range(1, 1) returns 1 and is
         // out of bounds.
-        int RandGrito = UnityEngine.Random.Range(1, Gritos.Length);
+        int RandGrito = Random.Range(1, Gritos.Length);
         au.clip = Gritos[RandGrito];
         au.PlayOneShot(au.clip);//reproduce una vez
         Gritos[RandGrito] = Gritos[0];

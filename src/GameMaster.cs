@@ -473,7 +473,7 @@ public class GameMaster : MonoBehaviour
                 // When the roll repeats the last row, it moves on by 1 to Length-1 rows, so the new
                 // row is any of the others.
                 rndSpawner = (rndSpawner + Random.Range(1, Spawners.Length)) % Spawners.Length;
-                GameObject Enemigo = Instantiate(EnemyList[rndenemy], Spawners[rndSpawner].transform.position, EnemyList[rndenemy].transform.rotation) as GameObject;
+                GameObject Enemigo = Instantiate(EnemyList[rndenemy], Spawners[rndSpawner].transform.position, EnemyList[rndenemy].transform.rotation);
 
                 SpriteRenderer[] Layer = Enemigo.GetComponentsInChildren<SpriteRenderer>();
                 // Sorting layers are named "Fila1".."Fila5" while rows are indexed 0..4, hence the
@@ -496,7 +496,7 @@ public class GameMaster : MonoBehaviour
             else
             {
 
-                GameObject Enemigo = Instantiate(EnemyList[rndenemy], Spawners[rndSpawner].transform.position, EnemyList[rndenemy].transform.rotation) as GameObject;
+                GameObject Enemigo = Instantiate(EnemyList[rndenemy], Spawners[rndSpawner].transform.position, EnemyList[rndenemy].transform.rotation);
 
                 SpriteRenderer[] Layer = Enemigo.GetComponentsInChildren<SpriteRenderer>();
                 string LayerName = "Fila" + (rndSpawner + 1);
@@ -517,7 +517,7 @@ public class GameMaster : MonoBehaviour
 
             // Float Random.Range includes both ends, so the next spawn comes between TiempoSpawn
             // and TiempoSpawnEnd seconds later. These bounds are overwritten by each wave.
-            var nextCheck2 = UnityEngine.Random.Range(TiempoSpawn, TiempoSpawnEnd);
+            var nextCheck2 = Random.Range(TiempoSpawn, TiempoSpawnEnd);
 
             nextCheck = Time.time + nextCheck2;
         }
@@ -531,7 +531,7 @@ public class GameMaster : MonoBehaviour
             float x = Random.Range(-0.5f, 9.5f);
             float y = Random.Range(-4.5f, 0.5f);
             Vector3 Posicion = new Vector3(x, y, -1);
-            GameObject Re = Instantiate(RecObj, Posicion, RecObj.transform.rotation) as GameObject;
+            GameObject Re = Instantiate(RecObj, Posicion, RecObj.transform.rotation);
             // An uncollected resource disappears after 7 s.
             Destroy(Re, 7f);
 
@@ -565,7 +565,7 @@ public class GameMaster : MonoBehaviour
                         // The type passed is NumUnit*2, so later units score more. Unit 0 gives 10
                         // points and unit 4 gives 10 + 8*2 = 26.
                         SumarPuntos(10, NumUnit*2);
-                        GameObject unidad = Instantiate(Unidades[NumUnit], hit.transform.position, Unidades[NumUnit].transform.rotation) as GameObject;
+                        GameObject unidad = Instantiate(Unidades[NumUnit], hit.transform.position, Unidades[NumUnit].transform.rotation);
                         Unidad Und = unidad.GetComponent<Unidad>();
                         // Marking the tile as occupied is what stops a second unit being placed on
                         // it.
