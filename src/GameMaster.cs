@@ -451,8 +451,7 @@ public class GameMaster : MonoBehaviour
     {
         // Tipo is doubled and added to the amount. Collecting a resource passes (30, 1) for 32
         // points. Placing unit index 3 passes (10, 6) for 22 points.
-        int pt = Tipo * 2 + Cantidad;
-        Puntos += pt;
+        Puntos += Tipo * 2 + Cantidad;
         PuntosTxt.text = "Puntos: " + Puntos;
     }
 
@@ -464,8 +463,7 @@ public class GameMaster : MonoBehaviour
         {
 
             int rndSpawner = Random.Range(0, Spawners.Length);
-            int rndenemy = 0;
-            rndenemy = Random.Range(0, EnemyList.Length);
+            int rndenemy = Random.Range(0, EnemyList.Length);
 
 
             if (UltimaFila == rndSpawner)
@@ -517,9 +515,7 @@ public class GameMaster : MonoBehaviour
 
             // Float Random.Range includes both ends, so the next spawn comes between TiempoSpawn
             // and TiempoSpawnEnd seconds later. These bounds are overwritten by each wave.
-            var nextCheck2 = Random.Range(TiempoSpawn, TiempoSpawnEnd);
-
-            nextCheck = Time.time + nextCheck2;
+            nextCheck = Time.time + Random.Range(TiempoSpawn, TiempoSpawnEnd);
         }
     }
 
@@ -536,8 +532,7 @@ public class GameMaster : MonoBehaviour
             Destroy(Re, 7f);
 
             // The int overload excludes the max, giving 7 to 11 whole seconds between resources.
-            var T = Random.Range(7, 12);
-            nextCheckR = Time.time + T;
+            nextCheckR = Time.time + Random.Range(7, 12);
         }
     }
 
