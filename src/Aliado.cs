@@ -29,7 +29,7 @@ public class Aliado : MonoBehaviour {
             // Cadencia periods, e.g. 2 seconds at the default 1.
             ColorAct = !ColorAct;
             if (ColorAct) {
-                ColorBlue();
+                ColorMagenta();
             }
             else {
                 ColorOri();//original
@@ -47,7 +47,7 @@ public class Aliado : MonoBehaviour {
         }
     }
 
-    void ColorBlue() {
+    void ColorMagenta() {
         // Children are fetched on every flash so sprites added after Start are also tinted.
         SpriteRenderer[] sp = gameObject.GetComponentsInChildren<SpriteRenderer>();
         foreach (SpriteRenderer childSR in sp)

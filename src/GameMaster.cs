@@ -811,9 +811,9 @@ public class GameMaster : MonoBehaviour
             PlayerPrefs.SetInt("Nivel2", 1);
             // PlayerPrefs.GetInt returns 0 when the key is missing, so any positive score on the
             // first win becomes the record.
-            int puntuacionGuardad = PlayerPrefs.GetInt("Puntos1");
+            int puntuacionGuardada = PlayerPrefs.GetInt("Puntos1");
 
-            if (Puntos > puntuacionGuardad) //Si el puntaje actual es mayor que el récord
+            if (Puntos > puntuacionGuardada) //Si el puntaje actual es mayor que el récord
             {
                 Cartel.text = "NUEVO RECORD: " + Puntos;
                 PlayerPrefs.SetInt("Puntos1", Puntos);
@@ -824,9 +824,9 @@ public class GameMaster : MonoBehaviour
         if (NivelActual == 2)
         {
             PlayerPrefs.SetInt("Nivel3", 1);
-            int puntuacionGuardad = PlayerPrefs.GetInt("Puntos2");
+            int puntuacionGuardada = PlayerPrefs.GetInt("Puntos2");
 
-            if (Puntos > puntuacionGuardad) //Si el puntaje actual es mayor que el récord
+            if (Puntos > puntuacionGuardada) //Si el puntaje actual es mayor que el récord
             {
                 Cartel.text = "NUEVO RECORD: " + Puntos;
                 PlayerPrefs.SetInt("Puntos2", Puntos);
@@ -836,9 +836,9 @@ public class GameMaster : MonoBehaviour
         if (NivelActual == 3)
         {
             PlayerPrefs.SetInt("Nivel4", 1);
-            int puntuacionGuardad = PlayerPrefs.GetInt("Puntos3");
+            int puntuacionGuardada = PlayerPrefs.GetInt("Puntos3");
 
-            if (Puntos > puntuacionGuardad) //Si el puntaje actual es mayor que el récord
+            if (Puntos > puntuacionGuardada) //Si el puntaje actual es mayor que el récord
             {
                 Cartel.text = "NUEVO RECORD: " + Puntos;
                 PlayerPrefs.SetInt("Puntos3", Puntos);
@@ -847,9 +847,9 @@ public class GameMaster : MonoBehaviour
 
         if (NivelActual == 4)
         {
-            int puntuacionGuardad = PlayerPrefs.GetInt("Puntos4");
+            int puntuacionGuardada = PlayerPrefs.GetInt("Puntos4");
 
-            if (Puntos > puntuacionGuardad) //Si el puntaje actual es mayor que el récord
+            if (Puntos > puntuacionGuardada) //Si el puntaje actual es mayor que el récord
             {
                 Cartel.text = "NUEVO RECORD: " + Puntos;
                 PlayerPrefs.SetInt("Puntos4", Puntos);
